@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using Grasshopper.Kernel;
+using Rhino.Geometry;
+
+namespace LunchBox
+{
+    /// <summary>
+    /// Samples a twisted band around a circle of radius R and fits a NURBS surface through the
+    /// grid.
+    /// </summary>
+    public class Mobius : GH_Component
+    {
+        public Mobius()
+          : base("Mobius Surface", "Mobius",
+              "Create a parametric Mobius surface.",
+              "LunchBox", "Form")
+        {
+        }
+
+        public override Guid ComponentGuid
+        {
+            get { return new Guid("{20b86e86-2311-465d-9f3a-9e2f9cb662c9}"); }
+        }
+
+        protected override System.Drawing.Bitmap Internal_Icon_24x24
+        {
+            get
+            {
+                return Properties.Resources.MATH_Mobius;
+            }
+        }
+
+        /// <summary>
+        /// Registers all the input parameters for this component.
+        /// </summary>
+        protected override void RegisterInputParams(GH_InputParamManager pManager)
+        {
+            //Domain
+            Interval d1 = new Interval(-Math.PI, Math.PI);
+            Interval d2 = new Interval(-1, 1);
+
+            //Input and Output
+            pManager.AddIntegerParameter("U Divisions", "U", "Divisions in the surface U direction.", GH_ParamAccess.item, 100);
+            pManager.AddIntegerParameter("V Divisions", "V", "Divisions in the surface V direction.", GH_ParamAccess.item, 100);
+            pManager.AddNumberParameter("R Parameter", "R", "R parameter for the form.", GH_ParamAccess.item, 4);
+            pManager.AddNumberParameter("T Parameter", "T", "T parameter for the form", GH_ParamAccess.item, 0.5);
+            pManager.AddNumberParameter("Scale", "S", "Scale parameter for the form", GH_ParamAccess.item, 5);
+            pManager.AddIntervalParameter("Domain 1", "D1", "Domain in the U direction", GH_ParamAccess.item, d1);
+            pManager.AddIntervalParameter("Domain 2", "D2", "Domain in the V direction", GH_ParamAccess.item, d2);
+        }
+
+        /// <summary>
+        /// Registers all the output parameters for this component.
+        /// </summary>
+        protected override void RegisterOutputParams(GH_OutputParamManager pManager)
+        {
+            pManager.Register_GenericParam("Surface", "Srf", "The math surface.");
+        }
+
+        /// <summary>
+        /// This is the method that actually does the work.
+        /// </summary>
+        protected override void SolveInstance(IGH_DataAccess DA)
+        {
+            //Inputs
+            int divU = 0, divV = 0;
+            double R = 0, T = 0, S = 0;
+            Interval d1 = new Interval(), d2 = new Interval();
+
+            //Retrieve inputs
+            DA.GetData(0, ref divU);
+            DA.GetData(1, ref divV);
+            DA.GetData(2, ref R);
+            DA.GetData(3, ref T);
+            DA.GetData(4, ref S);
+            DA.GetData(5, ref d1);
+            DA.GetData(6, ref d2);
+
+            //Math value declarations
+            double x, y, z;
+
+            //List<>
+            List<Point3d> pts = new List<Point3d>();
+
+            //Domains
+            double u0 = d1.Min, u1 = d1.Max, v0 = d2.Min, v1 = d2.Max;
+            // Steps span the range into divisions minus one gaps, so with the defaults of 100 and
+            // -1..1 the V step is 2/99. A division count of 1 divides by zero and 0 gives a
+            // negative step.
+            double uStep = Math.Abs(u1 - u0) / (divU - 1), vStep = Math.Abs(v1 - v0) / (divV - 1);
+
+            //Predictor variables
+            double cu = 0, cv = 0;
+
+            //Core Math
+            for (double u = u0; u <= u1 + uStep; u += uStep)
+            {
+                // cv restarts for each row, so after the loop it holds the point count of one row.
+                cv = 0;
+                for (double v = v0; v <= v1 + vStep; v += vStep)
+                {
+                    // T sets how fast the cross line turns as u goes around; at 0.5 over -pi..pi
+                    // it makes a half turn, which joins the band as one-sided.
+                    x = (R + v * Math.Cos(T * u)) * Math.Cos(u);
+                    y = (R + v * Math.Cos(T * u)) * Math.Sin(u);
+                    z = v * Math.Sin(T * u);
+
+                    // Scaling every coordinate by S resizes the form uniformly about the origin.
+                    Point3d pt = new Point3d(x * S, y * S, z * S);
+                    pts.Add(pt);
+
+                    cv += 1;
+                }
+                cu += 1;
+            }
+
+            //Outputs
+            NurbsSurface nSurf = NurbsSurface.CreateFromPoints(pts, (int)Math.Round(cu), (int)Math.Round(cv), 2, 2);
+            DA.SetData(0, nSurf);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace LunchBox
+{
+    public enum enumRTreeSource
+    {
+        PointCloud,
+        Points,
+        Mesh
+    }
+}

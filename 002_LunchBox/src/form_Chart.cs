@@ -1,0 +1,249 @@
+using System;
+using System.Data;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Windows.Forms;
+using Microsoft.VisualBasic.CompilerServices;
+using Rhino;
+
+namespace LunchBox {
+    public partial class form_Chart
+    {
+        private DataTable _datatable;
+        public string _theme;
+        public string _type;
+
+        public form_Chart(DataTable dt, string th, string tp)
+        {
+            InitializeComponent();
+            // This must be assigned before the combo boxes are filled. Setting SelectedItem below
+            // raises SelectedIndexChanged, which runs RefreshChart before Load does.
+            _datatable = dt;
+            _theme = th;
+            _type = tp;
+            ComboBox_Theme.Items.Clear();
+            ComboBox_Theme.Items.Add((object)"Berry");
+            ComboBox_Theme.Items.Add((object)"Bright");
+            ComboBox_Theme.Items.Add((object)"Bright Pastel");
+            ComboBox_Theme.Items.Add((object)"Chocolate");
+            ComboBox_Theme.Items.Add((object)"Earth Tones");
+            ComboBox_Theme.Items.Add((object)"Excel");
+            ComboBox_Theme.Items.Add((object)"Fire");
+            ComboBox_Theme.Items.Add((object)"Grayscale");
+            ComboBox_Theme.Items.Add((object)"Light");
+            ComboBox_Theme.Items.Add((object)"Pastel");
+            ComboBox_Theme.Items.Add((object)"Sea Green");
+            ComboBox_Theme.Items.Add((object)"Semi-Transparent");
+            // If _theme is not one of the listed names, nothing is selected and RefreshChart falls
+            // back to palette None. The same applies to _type below, which falls back to Point.
+            ComboBox_Theme.SelectedItem = (object)_theme;
+            ComboBox_Type.Items.Clear();
+            ComboBox_Type.Items.Add((object)"Bar");
+            ComboBox_Type.Items.Add((object)"Column");
+            ComboBox_Type.Items.Add((object)"Line");
+            ComboBox_Type.Items.Add((object)"Point");
+            ComboBox_Type.Items.Add((object)"Spline");
+            ComboBox_Type.Items.Add((object)"Stacked Area");
+            ComboBox_Type.Items.Add((object)"Stacked Column");
+            ComboBox_Type.Items.Add((object)"Stacked Bar");
+            ComboBox_Type.Items.Add((object)"Step Line");
+            ComboBox_Type.SelectedItem = (object)_type;
+            Button_Close.Name = "Button_Close";
+            Button_SaveChart.Name = "Button_SaveChart";
+            ComboBox_Type.Name = "ComboBox_Type";
+            ComboBox_Theme.Name = "ComboBox_Theme";
+        }
+
+        private void form_Chart_Load(object sender, EventArgs e) => RefreshChart();
+
+        private void ComboBox_Theme_Changed(object sender, EventArgs e) => RefreshChart();
+
+        private void ComboBox_Type_SelectedIndexChanged(object sender, EventArgs e) => RefreshChart();
+
+        private void Button_SaveChart_Click(object sender, EventArgs e) {
+            try {
+                var fileDialogs = new clsFileDialogs();
+                string InitialName;
+                string defaultExtensions;
+                string fileTypes;
+                InitialName = "Image";
+                defaultExtensions = ".jpeg";
+                fileTypes = "JPEG Image Format | *.jpeg";
+                string filePath = fileDialogs.SaveFile(ref InitialName, ref defaultExtensions, ref fileTypes);
+                // A null path skips saving. Any failure while saving ends silently without the
+                // confirmation message.
+                if (filePath != null) {
+                    Chart_Grasshopper.SaveImage(filePath, ImageFormat.Jpeg);
+                    _ = MessageBox.Show("File saved to " + filePath);
+                }
+            }
+            catch (Exception) {
+            }
+        }
+
+        private void Button_Close_Click(object sender, EventArgs e) {
+            // Only the Close button copies the selections back into the public fields for the
+            // caller to read. Closing the window any other way leaves the values that were passed
+            // in.
+            _type = Conversions.ToString(ComboBox_Type.SelectedItem);
+            _theme = Conversions.ToString(ComboBox_Theme.SelectedItem);
+            Close();
+        }
+
+        /// <summary>
+        /// Every call rebuilds the titles, series and formatting from scratch. Any exception is
+        /// swallowed, so a failure can leave the chart partly built with no message.
+        /// </summary>
+        private void RefreshChart() {
+            try {
+                DataTable dt = _datatable;
+                // Clear chart
+                Chart_Grasshopper.Visible = true;
+                Chart_Grasshopper.Titles.Clear();
+                Chart_Grasshopper.Series.Clear();
+                // The table is attached before the series are defined. DataBind at the end then
+                // pulls X and Y values by the member names set in the loop.
+                Chart_Grasshopper.DataSource = dt;
+                // Chart Type
+                System.Windows.Forms.DataVisualization.Charting.SeriesChartType chartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Point;
+                if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Type.SelectedItem, "Bar", false))) {
+                    chartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Bar;
+                }
+                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Type.SelectedItem, "Column", false))) {
+                    chartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Column;
+                }
+                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Type.SelectedItem, "Step Line", false))) {
+                    chartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.StepLine;
+                }
+                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Type.SelectedItem, "Line", false))) {
+                    chartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Line;
+                }
+                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Type.SelectedItem, "Point", false))) {
+                    chartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Point;
+                }
+                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Type.SelectedItem, "Stacked Area", false))) {
+                    chartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.StackedArea;
+                }
+                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Type.SelectedItem, "Stacked Column", false))) {
+                    chartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.StackedColumn;
+                }
+                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Type.SelectedItem, "Stacked Bar", false))) {
+                    chartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.StackedBar;
+                }
+                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Type.SelectedItem, "Spline", false))) {
+                    chartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Spline;
+                }
+                // Theme
+                System.Windows.Forms.DataVisualization.Charting.ChartColorPalette theme = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.None;
+                if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Theme.SelectedItem, "Berry", false))) {
+                    theme = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.Berry;
+                }
+                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Theme.SelectedItem, "Bright", false))) {
+                    theme = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.Bright;
+                }
+                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Theme.SelectedItem, "Bright Pastel", false))) {
+                    theme = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.BrightPastel;
+                }
+                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Theme.SelectedItem, "Chocolate", false))) {
+                    theme = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.Chocolate;
+                }
+                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Theme.SelectedItem, "Earth Tones", false))) {
+                    theme = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.EarthTones;
+                }
+                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Theme.SelectedItem, "Excel", false))) {
+                    theme = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.Excel;
+                }
+                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Theme.SelectedItem, "Fire", false))) {
+                    theme = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.Fire;
+                }
+                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Theme.SelectedItem, "Grayscale", false))) {
+                    theme = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.Grayscale;
+                }
+                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Theme.SelectedItem, "Light", false))) {
+                    theme = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.Light;
+                }
+                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Theme.SelectedItem, "Pastel", false))) {
+                    theme = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.Pastel;
+                }
+                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Theme.SelectedItem, "Sea Green", false))) {
+                    theme = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.SeaGreen;
+                }
+                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Theme.SelectedItem, "Semi-Transparent", false))) {
+                    theme = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.SemiTransparent;
+                }
+                Chart_Grasshopper.Palette = theme;
+                // Alter X/Y display for bar and stacked bar
+                if ((bool)Conversions.ToBoolean(Operators.OrObject(Operators.ConditionalCompareObjectEqual(ComboBox_Type.SelectedItem, "Bar", false), Operators.ConditionalCompareObjectEqual(ComboBox_Type.SelectedItem, "Stacked Bar", false)))) {
+                    // Bar types draw the X axis vertically, so the labels stay level. The other
+                    // types tilt them by -60 degrees. Interval 1 puts a label on every X value in
+                    // both cases.
+                    Chart_Grasshopper.ChartAreas[0].AxisX.LabelStyle.Angle = 0;
+                    Chart_Grasshopper.ChartAreas[0].AxisX.Interval = 1d;
+                }
+                else {
+                    Chart_Grasshopper.ChartAreas[0].AxisX.LabelStyle.Angle = -60;
+                    Chart_Grasshopper.ChartAreas[0].AxisX.Interval = 1d;
+                }
+
+                // Add Title
+                Chart_Grasshopper.Titles.Add(_datatable.TableName);
+
+                // Add Gridlines
+                Chart_Grasshopper.ChartAreas[0].AxisX.MajorGrid.LineColor = Color.LightGray;
+                Chart_Grasshopper.ChartAreas[0].AxisY.MajorGrid.LineColor = Color.LightGray;
+
+                // Add Series (loop does not include ID)
+                int i = 0;
+                // Column 0 is the X axis, so only the remaining columns become series. With 4
+                // columns, n is 2 and series 0..2 read columns 1..3. With one column or none, n is
+                // -1 or -2 and no series are added.
+                int n = _datatable.Columns.Count - 2;
+                while (i <= n) {
+                    // Set new series
+                    Chart_Grasshopper.Series.Add("Series" + i);
+                    // Connect data
+                    Chart_Grasshopper.Series[i].Name = dt.Columns[i + 1].ToString();
+                    Chart_Grasshopper.Series[i].ChartType = chartType;
+                    Chart_Grasshopper.Series[i].BorderColor = Color.White;
+                    // The border starts white and is then overridden in order. These light
+                    // palettes, and Point charts whatever the palette, get a dark gray border so
+                    // the edges stay visible.
+                    if (theme == System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.Light | 
+                        theme == System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.Excel | 
+                        theme == System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.SemiTransparent) {
+                        Chart_Grasshopper.Series[i].BorderColor = Color.DarkGray;
+                    }
+                    if (chartType == System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Point) {
+                        Chart_Grasshopper.Series[i].BorderColor = Color.DarkGray;
+                    }
+                    if (theme == System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.Light | 
+                        theme == System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.Excel | 
+                        theme == System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.SemiTransparent) {
+                        Chart_Grasshopper.Series[i].BorderColor = Color.DarkGray;
+                    }
+                    // Format Charts
+                    if (chartType == System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Line | 
+                        chartType == System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Spline | 
+                        chartType == System.Windows.Forms.DataVisualization.Charting.SeriesChartType.StepLine) {
+                        // For line-style charts the border width is the drawn line thickness, so
+                        // these get 2 and the filled types get 1.
+                        Chart_Grasshopper.Series[i].BorderWidth = 2;
+                    }
+                    else {
+                        Chart_Grasshopper.Series[i].BorderWidth = 1;
+                    }
+                    Chart_Grasshopper.Series[i].BorderDashStyle = System.Windows.Forms.DataVisualization.Charting.ChartDashStyle.Solid;
+                    Chart_Grasshopper.Series[i].XValueMember = dt.Columns[0].ToString();
+                    Chart_Grasshopper.Series[i].YValueMembers = dt.Columns[i + 1].ToString();
+                    i += 1;
+                }
+                // Binding happens only after every series has its X and Y members, because the
+                // values are read from the table here.
+                Chart_Grasshopper.DataBind();
+                Chart_Grasshopper.Visible = true;
+            }
+            catch (Exception) {
+            }
+        }
+    }
+}
