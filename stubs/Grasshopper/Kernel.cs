@@ -201,6 +201,20 @@ namespace Grasshopper.Kernel
         if (GH_Convert.CastGoo(GH_Convert.ToGoo(value), out T goo)) PersistentData.Append(goo, new GH_Path(0));
     }
 
+    /// <summary>Keeps a whole-number persistent value, the one kind that the plug-ins give.</summary>
+    public override bool Write(GH_IWriter writer)
+    {
+      if (PersistentData.AllData(true).FirstOrDefault()?.ScriptVariable() is int value) writer.SetInt32("PersistentData", value);
+      return base.Write(writer);
+    }
+
+    public override bool Read(GH_IReader reader)
+    {
+      int value = 0;
+      if (reader.TryGetInt32("PersistentData", ref value)) SetPersistentData(value);
+      return base.Read(reader);
+    }
+
     /// <summary>Without a source, the persistent data becomes the volatile data.</summary>
     public override void CollectData()
     {

@@ -1,0 +1,16 @@
+using Grasshopper.Kernel.Types;
+
+namespace LunchBox
+{
+  /// <summary>
+  /// Goo that carries a clsRTreeHelper between components.
+  /// </summary>
+  public class GH_clsRTreeHelper : GH_Goo<clsRTreeHelper>
+  {
+    public GH_clsRTreeHelper() { }
+    public GH_clsRTreeHelper(clsRTreeHelper value) : base(value) { }
+
+    public override string TypeName => "RTree";
+    public override string TypeDescription => "A searchable RTree of points";
+  }
+}
