@@ -74,7 +74,7 @@ public class MeshRTreeTests
   public void CreateRTreeMakesOneTreePerMeshOrCloudAndPointsLast()
   {
     var trees = Trees(new Point3d(5, 5, 5), Grid(1), new PointCloud(new[] { new Point3d(1, 2, 3) }), new Point3d(6, 6, 6));
-    Assert.Equal(new[] { enumRTreeSource.Mesh, enumRTreeSource.PointCloud, enumRTreeSource.Points }, trees.Select(t => t.Value.Source));
+    Assert.Equal(new[] { enumRTreeSource.Mesh, enumRTreeSource.PointCloud, enumRTreeSource.Points }, trees.Select(t => t.Value.Source).ToArray());
     Assert.Equal(4, trees[0].Value.Points.Count);
     Assert.Equal(new[] { new Point3d(5, 5, 5), new Point3d(6, 6, 6) }, trees[2].Value.Points);
   }
