@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Grasshopper.Kernel;
@@ -8,11 +9,15 @@ using Xunit;
 
 public class MeshRTreeTests
 {
-  static Mesh Grid(int n)
+  static Mesh Grid(int n, Func<int, int, Point3d> at = null)
   {
     var m = new Mesh();
     for (int j = 0; j <= n; j++)
-      for (int i = 0; i <= n; i++) m.Vertices.Add(i, j, 0);
+      for (int i = 0; i <= n; i++)
+      {
+        var p = at?.Invoke(i, j) ?? new Point3d(i, j, 0);
+        m.Vertices.Add(p.X, p.Y, p.Z);
+      }
     for (int j = 0; j < n; j++)
       for (int i = 0; i < n; i++)
       {
@@ -46,25 +51,26 @@ public class MeshRTreeTests
     Assert.All(outer, l => Assert.True(l.From.X == l.To.X && l.From.X % 3 == 0 || l.From.Y == l.To.Y && l.From.Y % 3 == 0));
   }
 
+  static Point3d Bowl(double x, double y) => new Point3d(x, y, (x * x + y * y) / 20);
+
   [Fact]
-  public void MeshReduceKeepsOutlineUnderTarget()
+  public void MeshReduceKeepsBowlFacingUpUnderTarget()
   {
-    var c = Host.Solve(new MeshReduce(), Grid(20), 100);
+    var c = Host.Solve(new MeshReduce(), Grid(24, (i, j) => Bowl(i / 2.0 - 6, j / 2.0 - 6)), 200);
     var m = (Mesh)Host.Out(c, 0).Single();
-    Assert.InRange(m.Faces.Count, 1, 100);
+    Assert.InRange(m.Faces.Count, 1, 200);
     var v = m.Vertices.ToPoint3dArray();
+    Assert.All(v, p => Assert.Equal(Bowl(p.X, p.Y), p));
     double area = 0;
     for (int i = 0; i < m.Faces.Count; i++)
     {
       var f = m.Faces[i];
-      double z = Vector3d.CrossProduct(v[f.B] - v[f.A], v[f.C] - v[f.A]).Z / 2;
-      Assert.True(z > 0, "no face flipped");
-      area += z;
+      var n = Vector3d.CrossProduct(v[f.B] - v[f.A], v[f.C] - v[f.A]);
+      double x = (v[f.A].X + v[f.B].X + v[f.C].X) / 3, y = (v[f.A].Y + v[f.B].Y + v[f.C].Y) / 3;
+      Assert.True(n * new Vector3d(-x / 10, -y / 10, 1) > 0, "no face turned over");
+      area += n.Z / 2;
     }
-    Assert.Equal(400, area, 6);
-    Assert.All(v, p => Assert.True(p.Z == 0 && p.X >= 0 && p.X <= 20 && p.Y >= 0 && p.Y <= 20));
-    var corners = new[] { new Point3d(0, 0, 0), new Point3d(20, 0, 0), new Point3d(0, 20, 0), new Point3d(20, 20, 0) };
-    Assert.All(corners, p => Assert.Contains(p, v));
+    Assert.Equal(144, area, 6);
   }
 
   static List<GH_clsRTreeHelper> Trees(params object[] geometry)

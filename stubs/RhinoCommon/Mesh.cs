@@ -50,19 +50,26 @@ namespace Rhino.Geometry
 
     // Lowers the face count to desiredPolygonCount or below by collapsing the shortest edges into
     // triangles. A boundary vertex only slides along a straight boundary into its neighbour, so the
-    // outline keeps its shape; a collapse that would flip or flatten a face is skipped. Without
-    // allowDistortion a collapse may turn no face by more than 10 degrees. accuracy and
+    // outline keeps its shape. Each triangle keeps the normal it had on the input mesh, and a
+    // collapse is skipped where it would flatten a triangle or turn it 90 degrees or more from that
+    // normal (10 degrees without allowDistortion), so no face turns over. accuracy and
     // normalizeSize tune the host's own routine; this plain search has no use for them.
     public bool Reduce(int desiredPolygonCount, bool allowDistortion, int accuracy, bool normalizeSize)
     {
       if (faces.Count <= desiredPolygonCount) return true;
       var pts = Weld(out int[] map);
       var tris = new List<int[]>();
+      var start = new Dictionary<int[], Vector3d>();
       foreach (var f in faces)
       {
         var c = Corners(f).Select(i => map[i]).ToArray();
         for (int k = 1; k + 1 < c.Length; k++)
-          if (c[0] != c[k] && c[k] != c[k + 1] && c[0] != c[k + 1]) tris.Add(new[] { c[0], c[k], c[k + 1] });
+          if (c[0] != c[k] && c[k] != c[k + 1] && c[0] != c[k + 1])
+          {
+            var t = new[] { c[0], c[k], c[k + 1] };
+            tris.Add(t);
+            start[t] = Normal(pts[t[0]], pts[t[1]], pts[t[2]]);
+          }
       }
       double minCos = allowDistortion ? 1e-9 : Math.Cos(10 * Math.PI / 180);
       int live = tris.Count;
@@ -93,7 +100,7 @@ namespace Rhino.Geometry
           if (touched[e.Item1] || touched[e.Item2]) continue;
           foreach (var (u, v) in new[] { (e.Item1, e.Item2), (e.Item2, e.Item1) })
           {
-            if (!CanCollapse(u, v, pts, inc, naked, locked, edgeUse[e], minCos)) continue;
+            if (!CanCollapse(u, v, pts, inc, naked, locked, edgeUse[e], start, minCos)) continue;
             foreach (var t in inc[u])
             {
               foreach (int w in t) touched[w] = true;
@@ -120,7 +127,7 @@ namespace Rhino.Geometry
 
     int AddVertex(Point3d p) { vertices.Add(p); return vertices.Count - 1; }
 
-    static bool CanCollapse(int u, int v, List<Point3d> pts, List<int[]>[] inc, List<int>[] naked, bool[] locked, int use, double minCos)
+    static bool CanCollapse(int u, int v, List<Point3d> pts, List<int[]>[] inc, List<int>[] naked, bool[] locked, int use, Dictionary<int[], Vector3d> start, double minCos)
     {
       if (locked[u]) return false;
       if (naked[u].Count > 0)
@@ -137,7 +144,7 @@ namespace Rhino.Geometry
       {
         if (t.Contains(v)) continue;
         var p = t.Select(i => i == u ? pts[v] : pts[i]).ToArray();
-        Vector3d before = Normal(pts[t[0]], pts[t[1]], pts[t[2]]), after = Normal(p[0], p[1], p[2]);
+        Vector3d before = start[t], after = Normal(p[0], p[1], p[2]);
         if (after.Length <= 1e-12 * (p[1] - p[0]).Length * (p[2] - p[0]).Length) return false;
         if (before * after < minCos * before.Length * after.Length) return false;
       }
