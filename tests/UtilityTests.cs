@@ -6,6 +6,7 @@ using LunchBox.Nodes.Utility;
 using Rhino.Geometry;
 using Xunit;
 
+[Collection("WinForms")]
 public class UtilityTests
 {
   const string CBC = "Cipher Block Chaining (CBC)", ECB = "Electronic Codebook (ECB)", CFB = "Cipher Feedback (CFB)";

@@ -27,10 +27,10 @@ namespace LunchBox
     public int ClosestIndex(Point3d point)
     {
       int closest = -1;
-      tree.Search(point, double.PositiveInfinity, (sender, e) =>
+      tree.Search(new Sphere(point, double.PositiveInfinity), (sender, e) =>
       {
         closest = e.Id;
-        e.SearchRadius = Points[e.Id].DistanceTo(point);
+        e.SearchSphere = new Sphere(point, Points[e.Id].DistanceTo(point));
       });
       return closest;
     }

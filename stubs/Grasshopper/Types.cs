@@ -20,6 +20,9 @@ namespace Grasshopper.Kernel.Types
     public virtual T Value { get => m_value; set => m_value = value; }
     public abstract string TypeName { get; }
     public abstract string TypeDescription { get; }
+    public abstract bool IsValid { get; }
+    public abstract IGH_Goo Duplicate();
+    public abstract override string ToString();
 
     public virtual bool CastTo<Q>(out Q target)
     {
@@ -33,7 +36,6 @@ namespace Grasshopper.Kernel.Types
     }
 
     public virtual object ScriptVariable() => m_value;
-    public override string ToString() => m_value == null ? "Null" : m_value.ToString();
   }
 
   public class GH_ObjectWrapper : GH_Goo<object>
@@ -42,6 +44,9 @@ namespace Grasshopper.Kernel.Types
     public GH_ObjectWrapper(object value) : base(value) { }
     public override string TypeName => "Generic Data";
     public override string TypeDescription => "Any object";
+    public override bool IsValid => m_value != null;
+    public override IGH_Goo Duplicate() => new GH_ObjectWrapper(m_value);
+    public override string ToString() => m_value == null ? "Null" : m_value.ToString();
   }
 
   public class GH_Point : GH_Goo<Point3d>
@@ -50,6 +55,9 @@ namespace Grasshopper.Kernel.Types
     public GH_Point(Point3d value) : base(value) { }
     public override string TypeName => "Point";
     public override string TypeDescription => "A 3D point";
+    public override bool IsValid => true;
+    public override IGH_Goo Duplicate() => new GH_Point(m_value);
+    public override string ToString() => m_value.ToString();
   }
 
   public class GH_Integer : GH_Goo<int>
@@ -58,6 +66,9 @@ namespace Grasshopper.Kernel.Types
     public GH_Integer(int value) : base(value) { }
     public override string TypeName => "Integer";
     public override string TypeDescription => "A whole number";
+    public override bool IsValid => true;
+    public override IGH_Goo Duplicate() => new GH_Integer(m_value);
+    public override string ToString() => m_value.ToString();
   }
 
   public class GH_Mesh : GH_Goo<Mesh>
@@ -66,6 +77,9 @@ namespace Grasshopper.Kernel.Types
     public GH_Mesh(Mesh value) : base(value) { }
     public override string TypeName => "Mesh";
     public override string TypeDescription => "A polygon mesh";
+    public override bool IsValid => m_value != null;
+    public override IGH_Goo Duplicate() => new GH_Mesh(m_value);
+    public override string ToString() => m_value == null ? "Null" : m_value.ToString();
   }
 
   public class GH_Cloud : GH_Goo<PointCloud>
@@ -74,5 +88,8 @@ namespace Grasshopper.Kernel.Types
     public GH_Cloud(PointCloud value) : base(value) { }
     public override string TypeName => "Cloud";
     public override string TypeDescription => "A point cloud";
+    public override bool IsValid => m_value != null;
+    public override IGH_Goo Duplicate() => new GH_Cloud(m_value);
+    public override string ToString() => m_value == null ? "Null" : m_value.ToString();
   }
 }

@@ -49,6 +49,8 @@ namespace Rhino.Geometry
     readonly Point3d center;
     readonly double radius;
     public Sphere(Point3d center, double radius) { this.center = center; this.radius = radius; }
+    public Point3d Center => center;
+    public double Radius => radius;
 
     public Point3d ClosestPoint(Point3d testPoint)
     {

@@ -1,6 +1,5 @@
 // Stand-in for RhinoCommon's RTree (Rhino.Geometry): a tree of boxes over points, built at once.
-// Search takes a centre and radius where the host takes a Sphere; as in the host, the callback
-// may shrink the radius (RTreeEventArgs.SearchRadius) to close in on the nearest point.
+// As in the host, the callback may shrink RTreeEventArgs.SearchSphere to close in on the nearest point.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -10,7 +9,7 @@ namespace Rhino.Geometry
   public class RTreeEventArgs : EventArgs
   {
     public int Id { get; internal set; }
-    public double SearchRadius { get; set; }
+    public Sphere SearchSphere { get; set; }
   }
 
   public class RTree
@@ -39,27 +38,28 @@ namespace Rhino.Geometry
       return node;
     }
 
-    // Calls back for each point within radius of center; returns false where none was found.
-    public bool Search(Point3d center, double radius, EventHandler<RTreeEventArgs> callback)
+    // Calls back for each point within the sphere; returns false where none was found.
+    public bool Search(Sphere sphere, EventHandler<RTreeEventArgs> callback)
     {
-      var args = new RTreeEventArgs { SearchRadius = radius };
+      var args = new RTreeEventArgs { SearchSphere = sphere };
       bool found = false;
-      Search(center, args, callback, ref found);
+      Search(args, callback, ref found);
       return found;
     }
 
-    void Search(Point3d c, RTreeEventArgs args, EventHandler<RTreeEventArgs> callback, ref bool found)
+    void Search(RTreeEventArgs args, EventHandler<RTreeEventArgs> callback, ref bool found)
     {
       if (items != null && items.Length == 0) return;
+      var c = args.SearchSphere.Center;
       var gap = new Vector3d(Math.Max(0, Math.Max(min.X - c.X, c.X - max.X)), Math.Max(0, Math.Max(min.Y - c.Y, c.Y - max.Y)), Math.Max(0, Math.Max(min.Z - c.Z, c.Z - max.Z)));
-      if (gap.Length > args.SearchRadius) return;
+      if (gap.Length > args.SearchSphere.Radius) return;
       if (children != null)
       {
-        foreach (var child in children) child.Search(c, args, callback, ref found);
+        foreach (var child in children) child.Search(args, callback, ref found);
         return;
       }
       foreach (var (p, id) in items)
-        if (p.DistanceTo(c) <= args.SearchRadius)
+        if (p.DistanceTo(args.SearchSphere.Center) <= args.SearchSphere.Radius)
         {
           found = true;
           args.Id = id;
