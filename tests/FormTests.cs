@@ -1,25 +1,18 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
+using Grasshopper.Kernel;
 using LunchBox;
 using Rhino.Geometry;
 using Xunit;
 
 public class FormTests
 {
-  // The samples as the components take them: the same loops, row by row over u.
-  static List<List<Point3d>> Samples(Interval d1, Interval d2, int divU, int divV, Func<double, double, Point3d> f)
-  {
-    double u0 = d1.Min, u1 = d1.Max, v0 = d2.Min, v1 = d2.Max;
-    double uStep = Math.Abs(u1 - u0) / (divU - 1), vStep = Math.Abs(v1 - v0) / (divV - 1);
-    var rows = new List<List<Point3d>>();
-    for (double u = u0; u <= u1 + uStep; u += uStep)
-    {
-      rows.Add(new List<Point3d>());
-      for (double v = v0; v <= v1 + vStep; v += vStep) rows.Last().Add(f(u, v));
-    }
-    return rows;
-  }
+  // divU rows of divV samples, row by row over u, from each domain's start to its end.
+  static List<List<Point3d>> Samples(Interval d1, Interval d2, int divU, int divV, Func<double, double, Point3d> f) =>
+    Enumerable.Range(0, divU).Select(i => Enumerable.Range(0, divV)
+      .Select(j => f(d1.ParameterAt(i / (divU - 1.0)), d2.ParameterAt(j / (divV - 1.0)))).ToList()).ToList();
 
   static void AssertNear(Point3d expected, Point3d actual, double tol = 1e-9) => Assert.True(expected.DistanceTo(actual) <= tol, $"{expected} != {actual}");
 
@@ -49,6 +42,20 @@ public class FormTests
     var c = Host.Solve(new Paraboloid(), 3, 5, 1.0, 2.0, 3.0, new Interval(-1, 2));
     AssertCorners(Host.Out(c, 0).Single(), Samples(new Interval(-1, 2), new Interval(-4, 4), 3, 5, (u, v) =>
       new Point3d(u * 3, v * 3, (v * v / 4 - u * u) * 3)));
+  }
+
+  [Theory]
+  [InlineData(1, 3, 2.0)]
+  [InlineData(3, 0, 2.0)]
+  [InlineData(3, 3, 0.0)]
+  public void FormsRefuseTooFewDivisionsOrAnEmptyDomain(int divU, int divV, double length)
+  {
+    foreach (var form in new GH_Component[] { new Mobius(), new Paraboloid() })
+    {
+      Assert.True(Task.Run(() => Host.Solve(form, divU, divV, null, null, null, null, new Interval(1, 1 + length))).Wait(10000), "no hang");
+      Assert.NotEmpty(form.RuntimeMessages(GH_RuntimeMessageLevel.Error));
+      Assert.Empty(Host.Out(form, 0));
+    }
   }
 
   // Every vertex on the sphere of the radius around the plane's origin, each used by `perVertex` faces.

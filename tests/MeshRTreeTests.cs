@@ -56,8 +56,11 @@ public class MeshRTreeTests
   [Fact]
   public void MeshReduceKeepsBowlFacingUpUnderTarget()
   {
-    var c = Host.Solve(new MeshReduce(), Grid(24, (i, j) => Bowl(i / 2.0 - 6, j / 2.0 - 6)), 200);
+    var input = Grid(24, (i, j) => Bowl(i / 2.0 - 6, j / 2.0 - 6));
+    int inputFaces = input.Faces.Count;
+    var c = Host.Solve(new MeshReduce(), input, 200);
     var m = (Mesh)Host.Out(c, 0).Single();
+    Assert.Equal(inputFaces, input.Faces.Count);
     Assert.InRange(m.Faces.Count, 1, 200);
     var v = m.Vertices.ToPoint3dArray();
     Assert.All(v, p => Assert.Equal(Bowl(p.X, p.Y), p));

@@ -104,7 +104,7 @@ namespace GarroTec.MachineLearning
             // been trained in this session.
             if (trainedModel != null && schema != null)
             {
-                SaveFileDialog saveFileDialog = new SaveFileDialog();
+                using SaveFileDialog saveFileDialog = new SaveFileDialog();
 
                 saveFileDialog.Title = "Save Model";
                 saveFileDialog.Filter = "Zip File (*.zip)|*.zip";

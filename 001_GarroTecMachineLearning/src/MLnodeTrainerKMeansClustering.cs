@@ -81,7 +81,7 @@ namespace GarroTec.MachineLearning
             // Saving requires both a model and the input schema from a completed fit.
             if (trainedModel != null && schema != null)
             {
-                SaveFileDialog saveFileDialog = new SaveFileDialog();
+                using SaveFileDialog saveFileDialog = new SaveFileDialog();
 
                 saveFileDialog.Title = "Save Model";
                 saveFileDialog.Filter = "Zip File (*.zip)|*.zip";

@@ -81,7 +81,7 @@ namespace GarroTec.MachineLearning
 				// https://developer.rhino3d.com/api/grasshopper/html/1c28824c-b716-43ab-bfce-5338da960ee9.htm
 
 				// dialog box for the user to save the trained model 
-				SaveFileDialog saveFileDialog = new SaveFileDialog();
+				using SaveFileDialog saveFileDialog = new SaveFileDialog();
 				saveFileDialog.Title = "Save Model";
 				saveFileDialog.Filter = "Zip File (*.zip)|*.zip";
 				saveFileDialog.FilterIndex = 1;

@@ -68,7 +68,7 @@ namespace LunchBox
     {
       Mesh mesh = null;
       double angle_thresh = 0.0;
-      DA.GetData(0, ref mesh);
+      if (!DA.GetData(0, ref mesh)) return;
       DA.GetData(1, ref angle_thresh);
       MeshTopologyEdgeList edges = mesh.TopologyEdges;
 

@@ -70,15 +70,16 @@ namespace LunchBox
       // otherwise replace them.
       double accuracy = 100;
       bool normalize = true;
-      DA.GetData(0, ref mesh);
+      if (!DA.GetData(0, ref mesh)) return;
       DA.GetData(1, ref count);
       DA.GetData(2, ref distort);
       DA.GetData(3, ref accuracy);
       DA.GetData(4, ref normalize);
       // Accuracy is rounded to the nearest integer, e.g. 5.6 becomes 6, because the reduce call
       // takes an integer level.
+      // The reduction acts on a copy, so the mesh that came in is left as it was.
+      mesh = mesh.DuplicateMesh();
       mesh.Reduce(count, distort, Convert.ToInt32(Math.Round(accuracy)), normalize);
-      // The reduction acts on the mesh instance itself, which is then passed out.
       DA.SetData(0, mesh);
     }
   }

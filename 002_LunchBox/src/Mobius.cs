@@ -86,19 +86,24 @@ namespace LunchBox
             //Domains
             double u0 = d1.Min, u1 = d1.Max, v0 = d2.Min, v1 = d2.Max;
             // Steps span the range into divisions minus one gaps, so with the defaults of 100 and
-            // -1..1 the V step is 2/99. A division count of 1 divides by zero and 0 gives a
-            // negative step.
+            // -1..1 the V step is 2/99. Fewer than 2 divisions or an empty domain give no step
+            // to take.
+            if (divU < 2 || divV < 2 || u1 == u0 || v1 == v0)
+            {
+                AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "U and V need at least 2 divisions over domains longer than zero.");
+                return;
+            }
             double uStep = Math.Abs(u1 - u0) / (divU - 1), vStep = Math.Abs(v1 - v0) / (divV - 1);
 
             //Predictor variables
             double cu = 0, cv = 0;
 
             //Core Math
-            for (double u = u0; u <= u1 + uStep; u += uStep)
+            for (double u = u0; u <= u1 + uStep / 2; u += uStep)
             {
                 // cv restarts for each row, so after the loop it holds the point count of one row.
                 cv = 0;
-                for (double v = v0; v <= v1 + vStep; v += vStep)
+                for (double v = v0; v <= v1 + vStep / 2; v += vStep)
                 {
                     // T sets how fast the cross line turns as u goes around; at 0.5 over -pi..pi
                     // it makes a half turn, which joins the band as one-sided.

@@ -86,24 +86,33 @@ namespace LunchBox
             //Domains
             double u0 = d1.Min, u1 = d1.Max, v0 = d2.Min, v1 = d2.Max;
             // Steps span the range into divisions minus one gaps, so with the defaults of 100 and
-            // -4..4 the step is 8/99. A division count of 1 divides by zero and 0 gives a negative
-            // step.
+            // -4..4 the step is 8/99. Fewer than 2 divisions or an empty domain give no step to
+            // take, and z below divides by a and b.
+            if (divU < 2 || divV < 2 || u1 == u0 || v1 == v0)
+            {
+                AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "U and V need at least 2 divisions over domains longer than zero.");
+                return;
+            }
+            if (a == 0 || b == 0)
+            {
+                AddRuntimeMessage(GH_RuntimeMessageLevel.Error, "a and b must not be zero.");
+                return;
+            }
             double uStep = Math.Abs(u1 - u0) / (divU - 1), vStep = Math.Abs(v1 - v0) / (divV - 1);
 
             //Predictor variables
             double cu = 0, cv = 0;
 
             //Core Math
-            for (double u = u0; u <= u1 + uStep; u += uStep)
+            for (double u = u0; u <= u1 + uStep / 2; u += uStep)
             {
                 // cv restarts for each row, so after the loop it holds the point count of one row.
                 cv = 0;
-                for (double v = v0; v <= v1 + vStep; v += vStep)
+                for (double v = v0; v <= v1 + vStep / 2; v += vStep)
                 {
                     x = u;
                     y = v;
-                    // z rises with v and falls with u, giving the saddle shape; a or b equal to
-                    // zero divides by zero.
+                    // z rises with v and falls with u, giving the saddle shape.
                     z = Math.Pow(v, 2)/ Math.Pow(b, 2) - Math.Pow(u, 2) / Math.Pow(a, 2);
 
                     Point3d pt = new Point3d(x * S, y * S, z * S);

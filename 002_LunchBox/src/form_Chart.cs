@@ -70,14 +70,15 @@ namespace LunchBox {
                 defaultExtensions = ".jpeg";
                 fileTypes = "JPEG Image Format | *.jpeg";
                 string filePath = fileDialogs.SaveFile(ref InitialName, ref defaultExtensions, ref fileTypes);
-                // A null path skips saving. Any failure while saving ends silently without the
-                // confirmation message.
+                // A null path skips saving. A failure while saving shows its message instead of the
+                // confirmation.
                 if (filePath != null) {
                     Chart_Grasshopper.SaveImage(filePath, ImageFormat.Jpeg);
                     _ = MessageBox.Show("File saved to " + filePath);
                 }
             }
-            catch (Exception) {
+            catch (Exception ex) {
+                _ = MessageBox.Show(ex.Message);
             }
         }
 
@@ -91,8 +92,8 @@ namespace LunchBox {
         }
 
         /// <summary>
-        /// Every call rebuilds the titles, series and formatting from scratch. Any exception is
-        /// swallowed, so a failure can leave the chart partly built with no message.
+        /// Every call rebuilds the titles, series and formatting from scratch. A failure can leave
+        /// the chart partly built, and shows its message.
         /// </summary>
         private void RefreshChart() {
             try {
@@ -242,7 +243,8 @@ namespace LunchBox {
                 Chart_Grasshopper.DataBind();
                 Chart_Grasshopper.Visible = true;
             }
-            catch (Exception) {
+            catch (Exception ex) {
+                _ = MessageBox.Show(ex.Message);
             }
         }
     }

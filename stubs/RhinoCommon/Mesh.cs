@@ -1,6 +1,7 @@
 // Stand-in for RhinoCommon's Mesh and MeshFace (Rhino.Geometry): vertices and faces (triangles
-// and quads), face normals, topology edges and Reduce. Vertices.Add, Faces.AddFace, Faces[i],
-// Faces.Count and Vertices.ToPoint3dArray also serve the tests to build input and read output.
+// and quads), face normals, topology edges, DuplicateMesh and Reduce. Vertices.Add,
+// Faces.AddFace, Faces[i], Faces.Count and Vertices.ToPoint3dArray also serve the tests to build
+// input and read output.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,6 +30,8 @@ namespace Rhino.Geometry
     public MeshVertexNormalList Normals => new MeshVertexNormalList(this);
     public MeshFaceNormalList FaceNormals => new MeshFaceNormalList(this);
     public MeshTopologyEdgeList TopologyEdges => new MeshTopologyEdgeList(this);
+
+    public Mesh DuplicateMesh() => new Mesh { vertices = vertices.ToList(), faces = faces.ToList(), faceNormals = faceNormals.ToList() };
 
     internal static int[] Corners(MeshFace f) => f.IsQuad ? new[] { f.A, f.B, f.C, f.D } : new[] { f.A, f.B, f.C };
 

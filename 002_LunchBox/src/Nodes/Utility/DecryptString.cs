@@ -113,8 +113,8 @@ namespace LunchBox.Nodes.Utility
         {
             string ciphertext = null;
             string passphrase = null;
-            DA.GetData(0, ref ciphertext);
-            DA.GetData(1, ref passphrase);
+            if (!DA.GetData(0, ref ciphertext)) return;
+            if (!DA.GetData(1, ref passphrase)) return;
 
             byte[] passwordKey = DeriveKeyFromPassword(passphrase);
 
@@ -144,8 +144,10 @@ namespace LunchBox.Nodes.Utility
             // plaintext is never longer than ciphertext.
             byte[] plainBytes = new byte[cipherbytes.Length];
 
-            // Start decrypting.
-            int decryptedCount = cryptoStream.Read(plainBytes, 0, plainBytes.Length);
+            // Start decrypting; a read may give part of the data, so read until the stream ends.
+            int decryptedCount = 0, read;
+            while ((read = cryptoStream.Read(plainBytes, decryptedCount, plainBytes.Length - decryptedCount)) > 0)
+                decryptedCount += read;
 
 
             // Close both streams.

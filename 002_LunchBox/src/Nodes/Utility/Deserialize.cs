@@ -112,7 +112,7 @@ namespace LunchBox.Nodes.Utility
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             string ciphertext = null;
-            DA.GetData(0, ref ciphertext);
+            if (!DA.GetData(0, ref ciphertext)) return;
 
             if (_serializer == "JSON")
             {

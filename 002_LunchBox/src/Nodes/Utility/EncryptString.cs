@@ -113,8 +113,8 @@ namespace LunchBox.Nodes.Utility
         {
             string plaintext = null;
             string passphrase = null;
-            DA.GetData(0, ref plaintext);
-            DA.GetData(1, ref passphrase);
+            if (!DA.GetData(0, ref plaintext)) return;
+            if (!DA.GetData(1, ref passphrase)) return;
 
             byte[] passwordKey = DeriveKeyFromPassword(passphrase);
 
