@@ -3,7 +3,7 @@ using System.Data;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
-using Microsoft.VisualBasic.CompilerServices;
+using System.Windows.Forms.DataVisualization.Charting;
 using Rhino;
 
 namespace LunchBox {
@@ -22,32 +22,32 @@ namespace LunchBox {
             _theme = th;
             _type = tp;
             ComboBox_Theme.Items.Clear();
-            ComboBox_Theme.Items.Add((object)"Berry");
-            ComboBox_Theme.Items.Add((object)"Bright");
-            ComboBox_Theme.Items.Add((object)"Bright Pastel");
-            ComboBox_Theme.Items.Add((object)"Chocolate");
-            ComboBox_Theme.Items.Add((object)"Earth Tones");
-            ComboBox_Theme.Items.Add((object)"Excel");
-            ComboBox_Theme.Items.Add((object)"Fire");
-            ComboBox_Theme.Items.Add((object)"Grayscale");
-            ComboBox_Theme.Items.Add((object)"Light");
-            ComboBox_Theme.Items.Add((object)"Pastel");
-            ComboBox_Theme.Items.Add((object)"Sea Green");
-            ComboBox_Theme.Items.Add((object)"Semi-Transparent");
+            ComboBox_Theme.Items.Add("Berry");
+            ComboBox_Theme.Items.Add("Bright");
+            ComboBox_Theme.Items.Add("Bright Pastel");
+            ComboBox_Theme.Items.Add("Chocolate");
+            ComboBox_Theme.Items.Add("Earth Tones");
+            ComboBox_Theme.Items.Add("Excel");
+            ComboBox_Theme.Items.Add("Fire");
+            ComboBox_Theme.Items.Add("Grayscale");
+            ComboBox_Theme.Items.Add("Light");
+            ComboBox_Theme.Items.Add("Pastel");
+            ComboBox_Theme.Items.Add("Sea Green");
+            ComboBox_Theme.Items.Add("Semi-Transparent");
             // If _theme is not one of the listed names, nothing is selected and RefreshChart falls
             // back to palette None. The same applies to _type below, which falls back to Point.
-            ComboBox_Theme.SelectedItem = (object)_theme;
+            ComboBox_Theme.SelectedItem = _theme;
             ComboBox_Type.Items.Clear();
-            ComboBox_Type.Items.Add((object)"Bar");
-            ComboBox_Type.Items.Add((object)"Column");
-            ComboBox_Type.Items.Add((object)"Line");
-            ComboBox_Type.Items.Add((object)"Point");
-            ComboBox_Type.Items.Add((object)"Spline");
-            ComboBox_Type.Items.Add((object)"Stacked Area");
-            ComboBox_Type.Items.Add((object)"Stacked Column");
-            ComboBox_Type.Items.Add((object)"Stacked Bar");
-            ComboBox_Type.Items.Add((object)"Step Line");
-            ComboBox_Type.SelectedItem = (object)_type;
+            ComboBox_Type.Items.Add("Bar");
+            ComboBox_Type.Items.Add("Column");
+            ComboBox_Type.Items.Add("Line");
+            ComboBox_Type.Items.Add("Point");
+            ComboBox_Type.Items.Add("Spline");
+            ComboBox_Type.Items.Add("Stacked Area");
+            ComboBox_Type.Items.Add("Stacked Column");
+            ComboBox_Type.Items.Add("Stacked Bar");
+            ComboBox_Type.Items.Add("Step Line");
+            ComboBox_Type.SelectedItem = _type;
             Button_Close.Name = "Button_Close";
             Button_SaveChart.Name = "Button_SaveChart";
             ComboBox_Type.Name = "ComboBox_Type";
@@ -74,11 +74,11 @@ namespace LunchBox {
                 // confirmation.
                 if (filePath != null) {
                     Chart_Grasshopper.SaveImage(filePath, ImageFormat.Jpeg);
-                    _ = MessageBox.Show("File saved to " + filePath);
+                    MessageBox.Show("File saved to " + filePath);
                 }
             }
             catch (Exception ex) {
-                _ = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -86,8 +86,8 @@ namespace LunchBox {
             // Only the Close button copies the selections back into the public fields for the
             // caller to read. Closing the window any other way leaves the values that were passed
             // in.
-            _type = Conversions.ToString(ComboBox_Type.SelectedItem);
-            _theme = Conversions.ToString(ComboBox_Theme.SelectedItem);
+            _type = (string)ComboBox_Type.SelectedItem;
+            _theme = (string)ComboBox_Theme.SelectedItem;
             Close();
         }
 
@@ -106,75 +106,75 @@ namespace LunchBox {
                 // pulls X and Y values by the member names set in the loop.
                 Chart_Grasshopper.DataSource = dt;
                 // Chart Type
-                System.Windows.Forms.DataVisualization.Charting.SeriesChartType chartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Point;
-                if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Type.SelectedItem, "Bar", false))) {
-                    chartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Bar;
+                SeriesChartType chartType = SeriesChartType.Point;
+                if (Equals(ComboBox_Type.SelectedItem, "Bar")) {
+                    chartType = SeriesChartType.Bar;
                 }
-                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Type.SelectedItem, "Column", false))) {
-                    chartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Column;
+                else if (Equals(ComboBox_Type.SelectedItem, "Column")) {
+                    chartType = SeriesChartType.Column;
                 }
-                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Type.SelectedItem, "Step Line", false))) {
-                    chartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.StepLine;
+                else if (Equals(ComboBox_Type.SelectedItem, "Step Line")) {
+                    chartType = SeriesChartType.StepLine;
                 }
-                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Type.SelectedItem, "Line", false))) {
-                    chartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Line;
+                else if (Equals(ComboBox_Type.SelectedItem, "Line")) {
+                    chartType = SeriesChartType.Line;
                 }
-                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Type.SelectedItem, "Point", false))) {
-                    chartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Point;
+                else if (Equals(ComboBox_Type.SelectedItem, "Point")) {
+                    chartType = SeriesChartType.Point;
                 }
-                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Type.SelectedItem, "Stacked Area", false))) {
-                    chartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.StackedArea;
+                else if (Equals(ComboBox_Type.SelectedItem, "Stacked Area")) {
+                    chartType = SeriesChartType.StackedArea;
                 }
-                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Type.SelectedItem, "Stacked Column", false))) {
-                    chartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.StackedColumn;
+                else if (Equals(ComboBox_Type.SelectedItem, "Stacked Column")) {
+                    chartType = SeriesChartType.StackedColumn;
                 }
-                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Type.SelectedItem, "Stacked Bar", false))) {
-                    chartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.StackedBar;
+                else if (Equals(ComboBox_Type.SelectedItem, "Stacked Bar")) {
+                    chartType = SeriesChartType.StackedBar;
                 }
-                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Type.SelectedItem, "Spline", false))) {
-                    chartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Spline;
+                else if (Equals(ComboBox_Type.SelectedItem, "Spline")) {
+                    chartType = SeriesChartType.Spline;
                 }
                 // Theme
-                System.Windows.Forms.DataVisualization.Charting.ChartColorPalette theme = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.None;
-                if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Theme.SelectedItem, "Berry", false))) {
-                    theme = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.Berry;
+                ChartColorPalette theme = ChartColorPalette.None;
+                if (Equals(ComboBox_Theme.SelectedItem, "Berry")) {
+                    theme = ChartColorPalette.Berry;
                 }
-                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Theme.SelectedItem, "Bright", false))) {
-                    theme = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.Bright;
+                else if (Equals(ComboBox_Theme.SelectedItem, "Bright")) {
+                    theme = ChartColorPalette.Bright;
                 }
-                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Theme.SelectedItem, "Bright Pastel", false))) {
-                    theme = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.BrightPastel;
+                else if (Equals(ComboBox_Theme.SelectedItem, "Bright Pastel")) {
+                    theme = ChartColorPalette.BrightPastel;
                 }
-                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Theme.SelectedItem, "Chocolate", false))) {
-                    theme = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.Chocolate;
+                else if (Equals(ComboBox_Theme.SelectedItem, "Chocolate")) {
+                    theme = ChartColorPalette.Chocolate;
                 }
-                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Theme.SelectedItem, "Earth Tones", false))) {
-                    theme = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.EarthTones;
+                else if (Equals(ComboBox_Theme.SelectedItem, "Earth Tones")) {
+                    theme = ChartColorPalette.EarthTones;
                 }
-                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Theme.SelectedItem, "Excel", false))) {
-                    theme = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.Excel;
+                else if (Equals(ComboBox_Theme.SelectedItem, "Excel")) {
+                    theme = ChartColorPalette.Excel;
                 }
-                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Theme.SelectedItem, "Fire", false))) {
-                    theme = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.Fire;
+                else if (Equals(ComboBox_Theme.SelectedItem, "Fire")) {
+                    theme = ChartColorPalette.Fire;
                 }
-                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Theme.SelectedItem, "Grayscale", false))) {
-                    theme = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.Grayscale;
+                else if (Equals(ComboBox_Theme.SelectedItem, "Grayscale")) {
+                    theme = ChartColorPalette.Grayscale;
                 }
-                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Theme.SelectedItem, "Light", false))) {
-                    theme = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.Light;
+                else if (Equals(ComboBox_Theme.SelectedItem, "Light")) {
+                    theme = ChartColorPalette.Light;
                 }
-                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Theme.SelectedItem, "Pastel", false))) {
-                    theme = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.Pastel;
+                else if (Equals(ComboBox_Theme.SelectedItem, "Pastel")) {
+                    theme = ChartColorPalette.Pastel;
                 }
-                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Theme.SelectedItem, "Sea Green", false))) {
-                    theme = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.SeaGreen;
+                else if (Equals(ComboBox_Theme.SelectedItem, "Sea Green")) {
+                    theme = ChartColorPalette.SeaGreen;
                 }
-                else if ((bool)Conversions.ToBoolean(Operators.ConditionalCompareObjectEqual(ComboBox_Theme.SelectedItem, "Semi-Transparent", false))) {
-                    theme = System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.SemiTransparent;
+                else if (Equals(ComboBox_Theme.SelectedItem, "Semi-Transparent")) {
+                    theme = ChartColorPalette.SemiTransparent;
                 }
                 Chart_Grasshopper.Palette = theme;
                 // Alter X/Y display for bar and stacked bar
-                if ((bool)Conversions.ToBoolean(Operators.OrObject(Operators.ConditionalCompareObjectEqual(ComboBox_Type.SelectedItem, "Bar", false), Operators.ConditionalCompareObjectEqual(ComboBox_Type.SelectedItem, "Stacked Bar", false)))) {
+                if (Equals(ComboBox_Type.SelectedItem, "Bar") || Equals(ComboBox_Type.SelectedItem, "Stacked Bar")) {
                     // Bar types draw the X axis vertically, so the labels stay level. The other
                     // types tilt them by -60 degrees. Interval 1 puts a label on every X value in
                     // both cases.
@@ -209,23 +209,23 @@ namespace LunchBox {
                     // The border starts white and is then overridden in order. These light
                     // palettes, and Point charts whatever the palette, get a dark gray border so
                     // the edges stay visible.
-                    if (theme == System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.Light | 
-                        theme == System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.Excel | 
-                        theme == System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.SemiTransparent) {
+                    if (theme == ChartColorPalette.Light | 
+                        theme == ChartColorPalette.Excel | 
+                        theme == ChartColorPalette.SemiTransparent) {
                         Chart_Grasshopper.Series[i].BorderColor = Color.DarkGray;
                     }
-                    if (chartType == System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Point) {
+                    if (chartType == SeriesChartType.Point) {
                         Chart_Grasshopper.Series[i].BorderColor = Color.DarkGray;
                     }
-                    if (theme == System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.Light | 
-                        theme == System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.Excel | 
-                        theme == System.Windows.Forms.DataVisualization.Charting.ChartColorPalette.SemiTransparent) {
+                    if (theme == ChartColorPalette.Light | 
+                        theme == ChartColorPalette.Excel | 
+                        theme == ChartColorPalette.SemiTransparent) {
                         Chart_Grasshopper.Series[i].BorderColor = Color.DarkGray;
                     }
                     // Format Charts
-                    if (chartType == System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Line | 
-                        chartType == System.Windows.Forms.DataVisualization.Charting.SeriesChartType.Spline | 
-                        chartType == System.Windows.Forms.DataVisualization.Charting.SeriesChartType.StepLine) {
+                    if (chartType == SeriesChartType.Line | 
+                        chartType == SeriesChartType.Spline | 
+                        chartType == SeriesChartType.StepLine) {
                         // For line-style charts the border width is the drawn line thickness, so
                         // these get 2 and the filled types get 1.
                         Chart_Grasshopper.Series[i].BorderWidth = 2;
@@ -233,7 +233,7 @@ namespace LunchBox {
                     else {
                         Chart_Grasshopper.Series[i].BorderWidth = 1;
                     }
-                    Chart_Grasshopper.Series[i].BorderDashStyle = System.Windows.Forms.DataVisualization.Charting.ChartDashStyle.Solid;
+                    Chart_Grasshopper.Series[i].BorderDashStyle = ChartDashStyle.Solid;
                     Chart_Grasshopper.Series[i].XValueMember = dt.Columns[0].ToString();
                     Chart_Grasshopper.Series[i].YValueMembers = dt.Columns[i + 1].ToString();
                     i += 1;
@@ -244,7 +244,7 @@ namespace LunchBox {
                 Chart_Grasshopper.Visible = true;
             }
             catch (Exception ex) {
-                _ = MessageBox.Show(ex.Message);
+                MessageBox.Show(ex.Message);
             }
         }
     }
