@@ -46,7 +46,7 @@ namespace GarroTec.MachineLearning
       List<GH_ObjectWrapper> testdata = new List<GH_ObjectWrapper>();
       GH_ObjectWrapper svm = new GH_ObjectWrapper();
 
-      DataTree<double> gH_Numbers = new DataTree<double>();
+      DataTree<double> probabilityTree = new DataTree<double>();
 
       double[][] testVectors;
 
@@ -57,7 +57,7 @@ namespace GarroTec.MachineLearning
       {
         try
         {
-          SVMWrapper svmOut = svm.Value as SVMWrapper;
+          SVMWrapper svmWrapper = svm.Value as SVMWrapper;
 
           DataTable inputData = new DataTable("Data");
           string[] columns = new string[testdata.Count];
@@ -65,23 +65,23 @@ namespace GarroTec.MachineLearning
           populateColumns(ref inputData, ref columns, ref cols, testdata);
           populateRows(ref inputData, testdata);
 
-          Codification codeBook = svmOut.codebook;
+          Codification codeBook = svmWrapper.codebook;
 
           // The codebook from training turns categorical text into the numeric codes the machine
           // was trained on.
-          DataTable trainData = codeBook.Apply(inputData);
+          DataTable codedData = codeBook.Apply(inputData);
           // Pulls the columns in the order of the test inputs, one double[] per row.
-          testVectors = trainData.ToJagged<double>(columns);
+          testVectors = codedData.ToJagged<double>(columns);
 
           // Get the predicted classes and probabilities
-          bool[] prediction = svmOut.svm.Decide(testVectors);   
+          bool[] prediction = svmWrapper.svm.Decide(testVectors);   
           // Decide gives one bool per row, so labels come out as 0 or 1.
-          int[] test = prediction.ToZeroOne();
-          double[][] probabilties = svmOut.svm.Probabilities(testVectors);
+          int[] classifications = prediction.ToZeroOne();
+          double[][] probabilities = svmWrapper.svm.Probabilities(testVectors);
 
           // Each input row g gets its own branch {g}, with one item per class.
           int g = 0;
-          foreach(double[] item in probabilties)
+          foreach(double[] item in probabilities)
           {
             GH_Path path = new GH_Path(g);
 
@@ -91,19 +91,19 @@ namespace GarroTec.MachineLearning
               // A NaN probability is written out as 0.
               if (double.IsNaN(val))
                 val = 0;
-              gH_Numbers.Insert(val, path, i);
+              probabilityTree.Insert(val, path, i);
             }
 
             g++;
           }
 
-          DA.SetDataList(0, test.ToList());
-          DA.SetDataTree(1, gH_Numbers);
+          DA.SetDataList(0, classifications.ToList());
+          DA.SetDataTree(1, probabilityTree);
         }
         catch (InvalidCastException e)
         {
           // Runtime message
-          AddRuntimeMessage(GH_RuntimeMessageLevel.Error, e.Message.ToString());
+          AddRuntimeMessage(GH_RuntimeMessageLevel.Error, e.Message);
         }
       }
     }

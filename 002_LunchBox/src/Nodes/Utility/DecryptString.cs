@@ -116,7 +116,7 @@ namespace LunchBox.Nodes.Utility
             if (!DA.GetData(0, ref ciphertext)) return;
             if (!DA.GetData(1, ref passphrase)) return;
 
-            byte[] passwordKey = DeriveKeyFromPassword(passphrase);
+            byte[] iv = DeriveIVFromPassword(passphrase);
 
             byte[] cipherbytes = Convert.FromBase64String(ciphertext);
 
@@ -133,7 +133,7 @@ namespace LunchBox.Nodes.Utility
             // Create decryption key symmetric key object.
             RijndaelManaged symmetricKey = new RijndaelManaged() { Mode = ciphermode };
             // Create decryptor object to perform decryption.
-            ICryptoTransform decryptor = symmetricKey.CreateDecryptor(keyBytes, passwordKey);
+            ICryptoTransform decryptor = symmetricKey.CreateDecryptor(keyBytes, iv);
             // Define memory stream which will be used to hold encrypted data.
             MemoryStream memoryStream = new MemoryStream(cipherbytes);
             // Define crypto stream (always use Read mode for decryption).
@@ -164,15 +164,15 @@ namespace LunchBox.Nodes.Utility
             AssignMessage();
         }
 
-        private byte[] DeriveKeyFromPassword(string password)
+        private byte[] DeriveIVFromPassword(string password)
         {
             var sha256 = System.Security.Cryptography.SHA256.Create();
-            var key = sha256.ComputeHash(ObjectToByteArray(password));
+            var hash = sha256.ComputeHash(ObjectToByteArray(password));
 
-            byte[] keyBytes = new byte[16];
-            Array.Copy(key, keyBytes, keyBytes.Length);
+            byte[] iv = new byte[16];
+            Array.Copy(hash, iv, iv.Length);
 
-            return keyBytes;
+            return iv;
         }
 
         private static byte[] ObjectToByteArray(object obj)

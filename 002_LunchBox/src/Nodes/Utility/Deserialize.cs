@@ -111,12 +111,12 @@ namespace LunchBox.Nodes.Utility
 
         protected override void SolveInstance(IGH_DataAccess DA)
         {
-            string ciphertext = null;
-            if (!DA.GetData(0, ref ciphertext)) return;
+            string serializedText = null;
+            if (!DA.GetData(0, ref serializedText)) return;
 
             if (_serializer == "JSON")
             {
-                GeometryBase geometry = (GeometryBase)Rhino.Runtime.CommonObject.FromJSON(ciphertext);
+                GeometryBase geometry = (GeometryBase)Rhino.Runtime.CommonObject.FromJSON(serializedText);
                 DA.SetData(0, geometry);
             }
             else if (_serializer == "XML" || _serializer == "Binary")
@@ -124,12 +124,12 @@ namespace LunchBox.Nodes.Utility
                 GH_LooseChunk data = new GH_LooseChunk("geometry"); 
                 if (_serializer == "XML")
                 {
-                    data.Deserialize_Xml(ciphertext);
+                    data.Deserialize_Xml(serializedText);
                 }
                 else if (_serializer == "Binary")
                 {
-                    byte[] ba5 = System.Text.Encoding.Default.GetBytes(ciphertext);
-                    data.Deserialize_Binary(ba5);
+                    byte[] bytes = System.Text.Encoding.Default.GetBytes(serializedText);
+                    data.Deserialize_Binary(bytes);
                 }
 
                 GH_Item item = data.Items[0];
