@@ -203,7 +203,6 @@ namespace GarroTec.MachineLearning
                 }
                 else if (trainerTypeObj.Value is FieldAwareFactorizationMachineBinaryClassificationTrainer)
                 {
-                    FieldAwareFactorizationMachineBinaryClassificationTrainer fieldAwareFactorizationMachineBinaryClassificationTrainer = trainerTypeObj.Value as FieldAwareFactorizationMachineBinaryClassificationTrainer;
                     // This factory takes the feature column first and the label second, which is
                     // the reverse of the other trainers. No settings are read from the wrapper
                     // object, so library defaults apply.

@@ -172,7 +172,6 @@ namespace GarroTec.MachineLearning
 				// OLS Regression Trainer
 				else if (trainerType.Value is OLSRegressionTrainer)
 				{
-					var t = trainerType.Value as OLSRegressionTrainer;
 					trainer = mlContext.Regression.Trainers.Ols(labelColumnName: "Label", featureColumnName: "Features");
 				}
 				// Online Gradient Descent Regression Trainer

@@ -165,8 +165,6 @@ namespace GarroTec.MachineLearning
 				// naive bayes multiclass trainer 
 				else if (trainerType.Value is NaiveBayesTrainer)
 				{
-					var t = trainerType.Value as NaiveBayesTrainer;
-
 					trainer = mlContext.MulticlassClassification.Trainers.NaiveBayes(labelColumnName: "Label", featureColumnName: "Features");
 				}
 				// LightGBM multiclass trainer 

@@ -101,9 +101,7 @@ namespace LunchBox
           // Each value is the comma-joined list of endpoint indices for one unique point, so a
           // point shared by two curve ends yields e.g. "1,4" and gets two entries in its branch.
           string[] triad = positions.Values.ElementAtOrDefault(i).Split(',');
-          Grasshopper.Kernel.Data.GH_Path p = new Grasshopper.Kernel.Data.GH_Path();
-          Grasshopper.Kernel.Data.GH_Path q = p.AppendElement(i);
-          p = q;
+          Grasshopper.Kernel.Data.GH_Path p = new Grasshopper.Kernel.Data.GH_Path().AppendElement(i);
           foreach (string s in triad)
           {
             line_defs.Add(s, p);
@@ -124,9 +122,7 @@ namespace LunchBox
         for (int i = 0; i <= c.Count - 1; i++)
         {
           Curve ln = c[i];
-          Grasshopper.Kernel.Data.GH_Path p = new Grasshopper.Kernel.Data.GH_Path();
-          Grasshopper.Kernel.Data.GH_Path q = p.AppendElement(i);
-          p = q;
+          Grasshopper.Kernel.Data.GH_Path p = new Grasshopper.Kernel.Data.GH_Path().AppendElement(i);
           for (int j = 0; j <= final.Count - 1; j++)
           {
             Point3d pt = final[j];

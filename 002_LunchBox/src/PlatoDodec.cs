@@ -61,7 +61,7 @@ namespace LunchBox
         protected override void SolveInstance(IGH_DataAccess DA)
         {
             Plane orient = new Plane();
-            double r = new Double();
+            double r = 0;
             // The return value is not checked, so a missing input leaves the initial value in
             // place.
             DA.GetData(0, ref orient);
@@ -78,9 +78,6 @@ namespace LunchBox
 
             //Box
             Box box = new Box(orient, I1, I1, I1);
-
-            //brep
-            Brep bx = box.ToBrep();
 
             //Interval
             Interval I2 = new Interval(0.0, 1.0);

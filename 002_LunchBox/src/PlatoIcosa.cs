@@ -60,7 +60,6 @@ namespace LunchBox
             Interval snap = new Interval(-0.5, 0.5);
             Sphere sp = new Sphere(pln.Origin, rad);
             Box bx = new Box(pln, snap, snap, snap);
-            Brep box_brep = bx.ToBrep();
             Interval first_param = new Interval(0, 1);
             Interval second_param = new Interval(0, 1);
 

@@ -65,19 +65,16 @@ namespace LunchBox
           switch (type)
           {
             case "Point":
-              Point3d unSetPoint = Point3d.Unset;
-              gooInput[i].CastTo<Point3d>(out unSetPoint);
-              plainPoints.Add(unSetPoint);
+              gooInput[i].CastTo<Point3d>(out Point3d point);
+              plainPoints.Add(point);
               // Loose points are gathered here and turned into one tree after the loop.
               continue;
             case "Cloud":
-              PointCloud pc = new PointCloud();
-              gooInput[i].CastTo<PointCloud>(out pc);
+              gooInput[i].CastTo<PointCloud>(out PointCloud pc);
               itemsForTree.Add(new GH_clsRTreeHelper(new clsRTreeHelper(pc)));
               continue;
             case "Mesh":
-              Mesh m = new Mesh();
-              gooInput[i].CastTo<Mesh>(out m);
+              gooInput[i].CastTo<Mesh>(out Mesh m);
               itemsForTree.Add(new GH_clsRTreeHelper(new clsRTreeHelper(m)));
               continue;
             default:
