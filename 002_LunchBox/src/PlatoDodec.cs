@@ -86,28 +86,28 @@ namespace LunchBox
             //Corners
             Point3d[] crns = box.GetCorners();
 
-            //Planes
-            List<Surface> Pln = new List<Surface>();
+            //Faces
+            List<Surface> Faces = new List<Surface>();
 
             //Points list
             List<Point3d> Pts = new List<Point3d>();
 
             //Surfaces
-            Pln.Add(NurbsSurface.CreateFromCorners(crns[0], crns[1], crns[5], crns[4]));
+            Faces.Add(NurbsSurface.CreateFromCorners(crns[0], crns[1], crns[5], crns[4]));
             // Faces 0 to 3 are the sides, each pairing an edge from corners 0-3 with the edge from
             // corners 4-7 above it. Faces 4 and 5 are the two rings of corners. The list order
             // sets the loop counter i and hence the Pts indices.
-            Pln.Add(NurbsSurface.CreateFromCorners(crns[1], crns[2], crns[6], crns[5]));
-            Pln.Add(NurbsSurface.CreateFromCorners(crns[2], crns[3], crns[7], crns[6]));
-            Pln.Add(NurbsSurface.CreateFromCorners(crns[3], crns[0], crns[4], crns[7]));
-            Pln.Add(NurbsSurface.CreateFromCorners(crns[0], crns[1], crns[2], crns[3]));
-            Pln.Add(NurbsSurface.CreateFromCorners(crns[4], crns[5], crns[6], crns[7]));
+            Faces.Add(NurbsSurface.CreateFromCorners(crns[1], crns[2], crns[6], crns[5]));
+            Faces.Add(NurbsSurface.CreateFromCorners(crns[2], crns[3], crns[7], crns[6]));
+            Faces.Add(NurbsSurface.CreateFromCorners(crns[3], crns[0], crns[4], crns[7]));
+            Faces.Add(NurbsSurface.CreateFromCorners(crns[0], crns[1], crns[2], crns[3]));
+            Faces.Add(NurbsSurface.CreateFromCorners(crns[4], crns[5], crns[6], crns[7]));
 
             //counter
             int i = 0;
             // Each face adds exactly two points, so Pts ends with twelve entries. Pts[2i] and
             // Pts[2i+1] come from face i, and the triangles below rely on that numbering.
-            foreach (Surface P in Pln)
+            foreach (Surface P in Faces)
             {
                 // Resetting both domains to 0..1 makes rt and 1 - rt fractions of the face's edge,
                 // whatever domain CreateFromCorners gave it.
